@@ -122,8 +122,8 @@ namespace Starsuckers.Scenes
         {
             
             //determine if players are ready for input (ie they must let go of buttons)
-            if (Globals.Controller.CurrentState(PlayerIndex.One) == BuzzState.Off
-                && Globals.Controller.CurrentState(PlayerIndex.Two) == BuzzState.Off)
+            if (Globals.Controller.CurrentState(PlayerIndex.One) == BuzzStates.None
+                && Globals.Controller.CurrentState(PlayerIndex.Two) == BuzzStates.None)
             {
                 // One frame with both controllers Off is enough to set this; nothing in this class
                 // clears it.

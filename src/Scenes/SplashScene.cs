@@ -93,8 +93,8 @@ namespace Starsuckers.Scenes
         {
             
             //determine if players are ready for input (ie they must let go of buttons)
-            if (Globals.Controller.CurrentState(PlayerIndex.One) == BuzzState.Off
-                && Globals.Controller.CurrentState(PlayerIndex.Two) == BuzzState.Off)
+            if (Globals.Controller.CurrentState(PlayerIndex.One) == BuzzStates.None
+                && Globals.Controller.CurrentState(PlayerIndex.Two) == BuzzStates.None)
             {
                 // Stays true until OnEnter or OnExit clears it again.
                 ReadyForInput = true;

@@ -44,7 +44,7 @@ namespace Starsuckers.Sprites
 
         protected override ImageState ResetImageState()
         {
-            return new ImageState(new GameImage(Game.Content.Load<Texture2D>(@"Content\Graphics\StarSucker\Ammo")));
+            return new ImageState(new GameImage(Game.Content.Load<Texture2D>(@"Content\Graphics\Starsucker\Ammo")));
         }
 
         public bool IsFinished

@@ -14,16 +14,19 @@ namespace Starsuckers.Tests
 {
     /// <summary>
     /// Runs one StarsuckersGame, started as Program starts it, on its own thread for all tests,
-    /// with a component that runs the tests' actions inside the game's Update.
+    /// with a component that runs the tests' actions inside the game's Update, and after the
+    /// scenes in its Draw.
     /// </summary>
     public sealed class GameFixture : IDisposable
     {
         private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(60);
 
         private readonly ConcurrentQueue<Action> _actions = new ConcurrentQueue<Action>();
+        private readonly ConcurrentQueue<Action> _drawActions = new ConcurrentQueue<Action>();
         private readonly Thread _thread;
         private readonly TaskCompletionSource<bool> _started = new TaskCompletionSource<bool>();
         private long _frames;
+        private long _draws;
 
         public StarsuckersGame Game { get; private set; }
 
@@ -83,6 +86,16 @@ namespace Starsuckers.Tests
         }
 
         /// <summary>
+        /// Waits until the game has drawn this many more frames. Input changes are read at the
+        /// start of the next frame, which may run several updates when the game runs slowly.
+        /// </summary>
+        public void Draws(int count)
+        {
+            long target = Interlocked.Read(ref _draws) + count;
+            Assert.True(SpinWait.SpinUntil(() => Interlocked.Read(ref _draws) >= target, Timeout), "the game stopped drawing");
+        }
+
+        /// <summary>
         /// Runs updates until the condition, read in the game's thread, holds.
         /// </summary>
         public void Until(Func<bool> condition, int maxFrames = 1200)
@@ -98,25 +111,25 @@ namespace Starsuckers.Tests
         public void Button(int player, int button, bool down)
         {
             Do(() => VirtualGamepads.SetButton(player, button, down));
-            Frames(2);
+            Draws(2);
         }
 
         public void Axis(int player, int axis, float value)
         {
             Do(() => VirtualGamepads.SetAxis(player, axis, value));
-            Frames(2);
+            Draws(2);
         }
 
         public void ReleaseAll()
         {
             Do(VirtualGamepads.ReleaseAll);
-            Frames(2);
+            Draws(2);
         }
 
         /// <summary>
         /// Ends any round, as a lost round ends, and returns to the splash.
         /// </summary>
-        public void BackToSplash()
+        public void BackToSplash(bool keepHolding = false)
         {
             ReleaseAll();
             if (Do(() => GameScene.Current.Enabled))
@@ -124,7 +137,8 @@ namespace Starsuckers.Tests
                 Do(() => Private<Sprites.StarSucker>(GameScene.Current, "StarSuckerLeft").IsDead = true);
                 Until(() => GameScene.Current.ReadyForInputAfterGameover);
                 Button(0, VirtualGamepads.A, true);
-                ReleaseAll();
+                if (!keepHolding)
+                    ReleaseAll();
             }
             Assert.True(Do(() => SplashScene.Current.Enabled));
         }
@@ -140,6 +154,22 @@ namespace Starsuckers.Tests
             Axis(0, VirtualGamepads.LeftTrigger, 1);
             Assert.True(Do(() => GameScene.Current.Enabled));
             ReleaseAll();
+        }
+
+        /// <summary>
+        /// The back buffer as the next frame draws it.
+        /// </summary>
+        public Color[] Screenshot()
+        {
+            var done = new TaskCompletionSource<Color[]>();
+            _drawActions.Enqueue(() =>
+            {
+                var pixels = new Color[1280 * 720];
+                Game.GraphicsDevice.GetBackBufferData(pixels);
+                done.SetResult(pixels);
+            });
+            Assert.True(done.Task.Wait(Timeout), "the game stopped drawing");
+            return done.Task.Result;
         }
 
         /// <summary>
@@ -160,7 +190,7 @@ namespace Starsuckers.Tests
             _thread.Join(Timeout);
         }
 
-        private class Driver : GameComponent
+        private class Driver : DrawableGameComponent
         {
             private readonly GameFixture _fixture;
 
@@ -168,6 +198,14 @@ namespace Starsuckers.Tests
                 : base(game)
             {
                 _fixture = fixture;
+                DrawOrder = int.MaxValue;
+            }
+
+            public override void Draw(GameTime gameTime)
+            {
+                while (_fixture._drawActions.TryDequeue(out Action action))
+                    action();
+                Interlocked.Increment(ref _fixture._draws);
             }
 
             public override void Update(GameTime gameTime)

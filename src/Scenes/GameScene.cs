@@ -54,6 +54,8 @@ namespace Starsuckers.Scenes
             _gameOverMilliSeconds = double.MinValue;
             ReadyForInputAfterGameover = false;
             _finalExplosionStarted = false;
+            _shots.Clear();
+            _explosions.Clear();
 
             Stars = new Stars(GetCamera);
             var offset = new Vector2(-1360, -1040);

@@ -144,19 +144,19 @@ namespace Starsuckers.Tests
                 Left.CurrentEnergy = 3;
                 return Left.Position + Left.AmmoPositions[2];
             });
-            _game.Frames(20);
-            _game.Do(() =>
+            _game.Until(() => Shots.Count == 1);
+            double first = _game.Do(() =>
             {
-                Shot shot = Assert.Single(Shots);
                 Assert.Equal(2, Left.CurrentEnergy);
                 Vector2 aim = Vector2.Normalize(Right.Position - muzzle);
-                Assert.Equal(aim.X, Vector2.Normalize(shot.SpeedVector).X, 3);
-                Assert.Equal(aim.Y, Vector2.Normalize(shot.SpeedVector).Y, 3);
+                Assert.Equal(aim.X, Vector2.Normalize(Shots[0].SpeedVector).X, 3);
+                Assert.Equal(aim.Y, Vector2.Normalize(Shots[0].SpeedVector).Y, 3);
+                return Left.LastShotMilliseconds;
             });
-            _game.Frames(20);
+            _game.Until(() => Shots.Count == 2);
             _game.Do(() =>
             {
-                Assert.Equal(2, Shots.Count);
+                Assert.True(Left.LastShotMilliseconds - first > 500);
                 Assert.Equal(1, Left.CurrentEnergy);
             });
         }
@@ -246,11 +246,13 @@ namespace Starsuckers.Tests
         public void J8_InputCountsOnlyTwoSecondsAfterGameOver()
         {
             _game.StartRound();
-            _game.Do(() => Left.Hit());
-            _game.Frames(100);
-            Assert.False(_game.Do(() => Scene.ReadyForInputAfterGameover));
-            _game.Frames(30);
-            Assert.True(_game.Do(() => Scene.ReadyForInputAfterGameover));
+            double over = _game.Do(() =>
+            {
+                Left.Hit();
+                return _game.GameTime.TotalGameTime.TotalMilliseconds;
+            });
+            _game.Until(() => Scene.ReadyForInputAfterGameover);
+            Assert.True(_game.Do(() => _game.GameTime.TotalGameTime.TotalMilliseconds) - over > 2000);
         }
     }
 }

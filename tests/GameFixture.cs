@@ -23,6 +23,7 @@ namespace Starsuckers.Tests
 
         private readonly ConcurrentQueue<Action> _actions = new ConcurrentQueue<Action>();
         private readonly ConcurrentQueue<Action> _drawActions = new ConcurrentQueue<Action>();
+        private readonly ConcurrentQueue<Action> _watches = new ConcurrentQueue<Action>();
         private readonly Thread _thread;
         private readonly TaskCompletionSource<bool> _started = new TaskCompletionSource<bool>();
         private long _frames;
@@ -96,16 +97,28 @@ namespace Starsuckers.Tests
         }
 
         /// <summary>
-        /// Runs updates until the condition, read in the game's thread, holds.
+        /// Runs updates until the condition, read in the game's thread at the start of every
+        /// update, holds.
         /// </summary>
         public void Until(Func<bool> condition, int maxFrames = 1200)
         {
-            for (int i = 0; i < maxFrames; i++)
+            var done = new TaskCompletionSource<bool>();
+            int frames = 0;
+            Action watch = null;
+            watch = () =>
             {
-                if (Do(condition))
-                    return;
-            }
-            Assert.Fail("the condition did not hold in " + maxFrames + " updates");
+                try
+                {
+                    if (condition() || ++frames >= maxFrames)
+                        done.SetResult(frames < maxFrames);
+                    else
+                        _watches.Enqueue(watch);
+                }
+                catch (Exception e) { done.SetException(e); }
+            };
+            _watches.Enqueue(watch);
+            Assert.True(done.Task.Wait(Timeout), "the game stopped updating");
+            Assert.True(done.Task.Result, "the condition did not hold in " + maxFrames + " updates");
         }
 
         public void Button(int player, int button, bool down)
@@ -213,6 +226,8 @@ namespace Starsuckers.Tests
                 _fixture.GameTime = gameTime;
                 while (_fixture._actions.TryDequeue(out Action action))
                     action();
+                for (int i = _fixture._watches.Count; i > 0 && _fixture._watches.TryDequeue(out Action watch); i--)
+                    watch();
                 Interlocked.Increment(ref _fixture._frames);
                 _fixture._started.TrySetResult(true);
             }

@@ -18,16 +18,20 @@ namespace Starsuckers.Tests
 
         /// <summary>
         /// Holds a key on the process's window, as a player's key press through the X server,
-        /// once that window has the focus.
+        /// once that window has the focus, and lets it go after the hold.
         /// </summary>
-        private static void PressKey(int processId, string key)
+        private static void PressKey(int processId, string key, Action hold)
         {
             string window = Xdotool("search --sync --pid " + processId).Split('\n')[0];
-            Xdotool("windowfocus --sync " + window);
-            if (Xdotool("getwindowfocus") != window)
-                return;
+            for (int tries = 0; Xdotool("getwindowfocus") != window; tries++)
+            {
+                if (tries == 10)
+                    return;
+                Xdotool("windowfocus --sync " + window);
+                Thread.Sleep(100);
+            }
             Xdotool("keydown " + key);
-            Thread.Sleep(300);
+            hold();
             Xdotool("keyup " + key);
         }
 
@@ -50,7 +54,7 @@ namespace Starsuckers.Tests
                 // A key pressed before the game loop runs is missed, so it is pressed until the game ends.
                 for (int i = 0; i < 20 && !process.HasExited; i++)
                 {
-                    PressKey(process.Id, "Escape");
+                    PressKey(process.Id, "Escape", () => Thread.Sleep(300));
                     process.WaitForExit(1000);
                 }
                 Assert.True(process.HasExited, "Escape did not quit");
@@ -62,10 +66,10 @@ namespace Starsuckers.Tests
         public void J9_F11TogglesFullScreenOncePerPress()
         {
             Assert.True(_game.Do(() => _game.Game.GraphicsDeviceManager.IsFullScreen));
-            PressKey(Environment.ProcessId, "F11");
+            PressKey(Environment.ProcessId, "F11", () => _game.Draws(3));
             _game.Draws(2);
             Assert.False(_game.Do(() => _game.Game.GraphicsDeviceManager.IsFullScreen));
-            PressKey(Environment.ProcessId, "F11");
+            PressKey(Environment.ProcessId, "F11", () => _game.Draws(3));
             _game.Draws(2);
             Assert.True(_game.Do(() => _game.Game.GraphicsDeviceManager.IsFullScreen));
         }

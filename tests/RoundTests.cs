@@ -93,14 +93,18 @@ namespace Starsuckers.Tests
             _game.StartRound();
             GalaxyTile first = _game.Do(() => Galaxy.GetWantedGalaxyTile(Left, GalaxyColor.Green));
             _game.Button(0, VirtualGamepads.A, true);
-            _game.Until(() => Left.Position == first.GalaxyAbsolutePosition);
-            GalaxyTile next = _game.Do(() =>
+            // Checked in the update after the ship arrives, before it flies on to the next one.
+            GalaxyTile next = null;
+            _game.Until(() =>
             {
+                if (Left.Position != first.GalaxyAbsolutePosition)
+                    return false;
                 Assert.True(first.IsDead);
                 Assert.Equal(1, Left.CurrentEnergy);
                 Assert.NotEmpty(GameFixture.Private<Queue<StarsuckerExhaust>>(Left, "_exhausts"));
                 Left.CurrentEnergy = 6;
-                return Galaxy.GetWantedGalaxyTile(Left, GalaxyColor.Green);
+                next = Galaxy.GetWantedGalaxyTile(Left, GalaxyColor.Green);
+                return true;
             });
 
             Assert.NotSame(first, next);
@@ -144,21 +148,31 @@ namespace Starsuckers.Tests
                 Left.CurrentEnergy = 3;
                 return Left.Position + Left.AmmoPositions[2];
             });
-            _game.Until(() => Shots.Count == 1);
-            double first = _game.Do(() =>
+            // Values are read in the update where the shot count changes; the test's next
+            // action may come a few updates later.
+            int energy = 0;
+            double first = 0, second = 0;
+            _game.Until(() =>
             {
-                Assert.Equal(2, Left.CurrentEnergy);
+                energy = Left.CurrentEnergy;
+                first = Left.LastShotMilliseconds;
+                return Shots.Count == 1;
+            });
+            Assert.Equal(2, energy);
+            _game.Do(() =>
+            {
                 Vector2 aim = Vector2.Normalize(Right.Position - muzzle);
                 Assert.Equal(aim.X, Vector2.Normalize(Shots[0].SpeedVector).X, 3);
                 Assert.Equal(aim.Y, Vector2.Normalize(Shots[0].SpeedVector).Y, 3);
-                return Left.LastShotMilliseconds;
             });
-            _game.Until(() => Shots.Count == 2);
-            _game.Do(() =>
+            _game.Until(() =>
             {
-                Assert.True(Left.LastShotMilliseconds - first > 500);
-                Assert.Equal(1, Left.CurrentEnergy);
+                energy = Left.CurrentEnergy;
+                second = Left.LastShotMilliseconds;
+                return Shots.Count == 2;
             });
+            Assert.True(second - first > 500);
+            Assert.Equal(1, energy);
         }
 
         [Fact]
@@ -172,8 +186,13 @@ namespace Starsuckers.Tests
                 Right.CurrentEnergy = 1;
             });
             _game.Axis(0, VirtualGamepads.LeftTrigger, 1);
-            _game.Until(() => Right.CurrentEnergy == 0);
-            Assert.False(_game.Do(() => Right.IsDead));
+            bool dead = true;
+            _game.Until(() =>
+            {
+                dead = Right.IsDead;
+                return Right.CurrentEnergy == 0;
+            });
+            Assert.False(dead);
             _game.Until(() => Right.IsDead);
             Assert.True(_game.Do(() => Scene.IsGameOver));
         }

@@ -66,6 +66,8 @@ namespace Starsuckers.Tests
             Assert.True(Covered(screen, 300 + 150, 360, IsArrow), "left half: arrow");
             Assert.True(Covered(screen, 640 + 300 - 150, 360, IsArrow), "right half: arrow");
             Assert.NotEqual(rotation, _game.Do(() => Galaxy.Tiles[0, 0].ImageRotation));
+            // The star layers begin left of the scene, so stars reach the left edge of the view.
+            Assert.Contains(Enumerable.Range(0, 720 * 50), i => screen[i / 50 * 1280 + i % 50].R > 60);
         }
 
         private static bool IsArrow(Color color)

@@ -51,6 +51,7 @@ namespace Starsuckers.Scenes
             // The help text is positioned relative to this point, at (150,300) + (50,100) =
             // (200,400).
             _textPos = new Vector2(150, 300);
+            ReadyForInput = false;
      
             string message;
             if (Globals.WinnerIsLeft)
@@ -116,7 +117,7 @@ namespace Starsuckers.Scenes
         public bool ReadyForInput { get; private set; }
 
         /// <summary>
-        /// Allows the player to quit the game while on the game over screen.
+        /// Allows the players to quit the game while on the game over screen.
         /// </summary>
         public override void Update(GameTime gameTime)
         {
@@ -125,8 +126,7 @@ namespace Starsuckers.Scenes
             if (Globals.Controller.CurrentState(PlayerIndex.One) == BuzzStates.None
                 && Globals.Controller.CurrentState(PlayerIndex.Two) == BuzzStates.None)
             {
-                // One frame with both controllers Off is enough to set this; nothing in this class
-                // clears it.
+                // One frame with both controllers Off is enough to set this; OnEnter clears it.
                 ReadyForInput = true;
             }
 
@@ -135,7 +135,7 @@ namespace Starsuckers.Scenes
             if (ReadyForInput)
             {
                 if (Globals.Controller.CurrentState(PlayerIndex.One).IsButtonDown(BuzzStates.Orange)
-                    && Globals.Controller.CurrentState(PlayerIndex.One).IsButtonDown(BuzzStates.Orange))
+                    && Globals.Controller.CurrentState(PlayerIndex.Two).IsButtonDown(BuzzStates.Orange))
                 {
                     // Exit ends the game loop, so Run in Main returns and the game is disposed.
                     GameDevGame.Current.Exit();

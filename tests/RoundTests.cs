@@ -6,6 +6,7 @@ using Starsuckers.Scenes;
 using Starsuckers.Sprites;
 using Starsuckers.Stubs;
 using Starsuckers.Util;
+using GameDev.Particles;
 using GameDev.Text;
 using Xunit;
 
@@ -257,6 +258,7 @@ namespace Starsuckers.Tests
             {
                 Assert.False(Scene.IsGameOver);
                 Assert.Empty(Shots);
+                Assert.Equal(2, GameFixture.Private<Dictionary<StarSucker, ExplosionParticleSystem>>(Scene, "_explosions").Count);
                 Assert.Equal(0, Left.CurrentEnergy);
                 Assert.Equal(0, Right.CurrentEnergy);
                 Assert.DoesNotContain(Galaxy.Tiles.Cast<GalaxyTile>(), tile => tile.IsDead);

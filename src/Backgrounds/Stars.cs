@@ -90,8 +90,9 @@ namespace Starsuckers.Backgrounds
 
             for (int n = 0; n < numberOfStars; n++)
             {
-                // Each star gets a random position within the layer's width and height.
-                stars.Add(new Vector2(GameDevGame.RandomBetween(0, width), GameDevGame.RandomBetween(0, height)));
+                // Each star gets a random position within the layer's width and height from its
+                // origin.
+                stars.Add(_position + new Vector2(GameDevGame.RandomBetween(0, width), GameDevGame.RandomBetween(0, height)));
             }
         }
         public override void Draw(GameTime gameTime)
@@ -100,12 +101,12 @@ namespace Starsuckers.Backgrounds
             {
                 // Parallax offset: with layer 0.2 and the camera at (500, 0), every star shifts
                 // left by 100 pixels.
-                GameDevGame.Current.SpriteBatch.Draw(_smallStar, _position + star - _camera().Position * _layer, null, _transpWhite, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
+                GameDevGame.Current.SpriteBatch.Draw(_smallStar, star - _camera().Position * _layer, null, _transpWhite, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
             }
 
             foreach (Vector2 star in _bigStars)
             {
-                GameDevGame.Current.SpriteBatch.Draw(_bigStar, _position + star - _camera().Position * _layer, null, _transpWhite, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
+                GameDevGame.Current.SpriteBatch.Draw(_bigStar, star - _camera().Position * _layer, null, _transpWhite, 0f, Vector2.Zero, Vector2.One, SpriteEffects.None, 1f);
             }
 
         }

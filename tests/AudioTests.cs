@@ -46,7 +46,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J10_ATuneStartedTwicePlaysOnce()
+        public void ATuneStartedTwicePlaysOnce()
         {
             WithMusic(() =>
             {
@@ -60,7 +60,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J10_StopActsOnlyOnTheTuneItStarted()
+        public void StopActsOnlyOnTheTuneItStarted()
         {
             WithMusic(() =>
             {
@@ -82,7 +82,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J10_StopAllTunesRestoresTheRepeatSettingOfTheLastStart()
+        public void StopAllTunesRestoresTheRepeatSettingOfTheLastStart()
         {
             WithMusic(() =>
             {
@@ -96,7 +96,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J10_EachSoundIsLoadedOnceAndPlayedAtItsVolumeAndPitch()
+        public void EachSoundIsLoadedOnceAndPlayedAtItsVolumeAndPitch()
         {
             var sounds = new (Action play, string field, string asset, float volume, float pitch)[]
             {

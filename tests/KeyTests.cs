@@ -46,7 +46,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J9_EscapeQuitsTheGame()
+        public void EscapeQuitsTheGame()
         {
             string game = Path.Combine(AppContext.BaseDirectory, "Starsuckers.dll");
             using (Process process = Process.Start(new ProcessStartInfo("dotnet", "\"" + game + "\"")))
@@ -63,7 +63,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J9_F11TogglesFullScreenOncePerPress()
+        public void F11TogglesFullScreenOncePerPress()
         {
             Assert.True(_game.Do(() => _game.Game.GraphicsDeviceManager.IsFullScreen));
             PressKey(Environment.ProcessId, "F11", () => _game.Draws(3));

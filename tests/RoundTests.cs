@@ -33,7 +33,7 @@ namespace Starsuckers.Tests
         private static List<Shot> Shots => GameFixture.Private<List<Shot>>(Scene, "_shots");
 
         [Fact]
-        public void J2_AButtonAfterBothLetGoStartsARound()
+        public void AButtonAfterBothLetGoStartsARound()
         {
             _game.StartRound();
             _game.BackToSplash(keepHolding: true);
@@ -55,7 +55,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J3_EachHalfFollowsItsOwnShipAndShowsItsArrow()
+        public void EachHalfFollowsItsOwnShipAndShowsItsArrow()
         {
             _game.StartRound();
             float rotation = _game.Do(() => Galaxy.Tiles[0, 0].ImageRotation);
@@ -91,7 +91,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J4_AColourFliesToTheNearestGalaxyOfItAndSucksIt()
+        public void AColourFliesToTheNearestGalaxyOfItAndSucksIt()
         {
             _game.StartRound();
             GalaxyTile first = _game.Do(() => Galaxy.GetWantedGalaxyTile(Left, GalaxyColor.Green));
@@ -120,7 +120,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J5_TheLeftStickNudgesTheShipUntilTheGameIsOver()
+        public void TheLeftStickNudgesTheShipUntilTheGameIsOver()
         {
             _game.StartRound();
             Vector2 start = _game.Do(() => Left.Position);
@@ -139,7 +139,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J6_TheBigButtonFiresOnlyWithAChargeAndTwiceASecond()
+        public void TheBigButtonFiresOnlyWithAChargeAndTwiceASecond()
         {
             _game.StartRound();
             _game.Axis(0, VirtualGamepads.LeftTrigger, 1);
@@ -179,7 +179,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J7_AHitTakesAChargeAndAHitAtZeroKills()
+        public void AHitTakesAChargeAndAHitAtZeroKills()
         {
             _game.StartRound();
             _game.Do(() =>
@@ -201,7 +201,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J7_AShotFliesAtMost5000()
+        public void AShotFliesAtMost5000()
         {
             _game.StartRound();
             _game.Do(() =>
@@ -216,7 +216,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J8_GameOverStopsPlayShowsTheLabelsAndReturnsToTheSplash()
+        public void GameOverStopsPlayShowsTheLabelsAndReturnsToTheSplash()
         {
             _game.StartRound();
             _game.Do(() => Left.Hit());
@@ -266,7 +266,7 @@ namespace Starsuckers.Tests
         }
 
         [Fact]
-        public void J8_InputCountsOnlyTwoSecondsAfterGameOver()
+        public void InputCountsOnlyTwoSecondsAfterGameOver()
         {
             _game.StartRound();
             double over = _game.Do(() =>

@@ -38,13 +38,10 @@ namespace Starsuckers
             _tilesPerColor.Add(GalaxyColor.Green, new List<GalaxyTile>());
             _tilesPerColor.Add(GalaxyColor.Orange, new List<GalaxyTile>());
             
-            GalaxyTile galaxyTile;
             // Neighbour lookup runs only after the whole grid exists, because GetNeighbors reads
             // Galaxy.Tiles, which is complete by now.
-            foreach (var tile in Tiles)
+            foreach (var galaxyTile in Tiles)
             {
-                galaxyTile = tile;
-
                 galaxyTile.UpdateNeighbors();
                 _tilesPerColor[galaxyTile.GalaxyColor].Add(galaxyTile);
             }
@@ -52,11 +49,8 @@ namespace Starsuckers
 
         public override void Draw(GameTime gameTime)
         {
-            GalaxyTile galaxyTile;
-            foreach (var tile in Tiles)
+            foreach (var galaxyTile in Tiles)
             {
-                galaxyTile = tile;
-
                 galaxyTile.Draw(gameTime);
             }
         }

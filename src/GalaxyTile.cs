@@ -75,7 +75,7 @@ namespace Starsuckers
             ImageRotation = (float)(_rnd.NextDouble() * Math.PI * 2);
             // Scale is 0.75 to 1.25 times tileSize/400. For tileSize 200 that gives 0.375 to
             // 0.625.
-            ImageScale = (1f + (float)(_rnd.NextDouble() * .5 - 0.25)) * tileSize / (float)StandardSize;
+            ImageScale = (1f + (float)(_rnd.NextDouble() * .5 - 0.25)) * tileSize / StandardSize;
             Position = new Vector2(x * tileSize, y * tileSize);
             GalaxyAbsolutePosition = Position + GalaxyOffset;
 
@@ -111,10 +111,9 @@ namespace Starsuckers
             var galaxyMinDistance = neighbors[0];
             var minDistanceValue = float.MaxValue;
 
-            float distance;
             foreach (var galaxyTile in neighbors)
             {
-                distance =  Vector2.Distance(GalaxyAbsolutePosition, galaxyTile.GalaxyAbsolutePosition);
+                var distance = Vector2.Distance(GalaxyAbsolutePosition, galaxyTile.GalaxyAbsolutePosition);
 
                 if (distance < minDistanceValue)
                 {
@@ -199,13 +198,13 @@ namespace Starsuckers
             switch (color)
             {
                 case GalaxyColor.Green:
-                    return Color.Green * 0.8f;
+                    return Color.Green * _colorTransparency;
                 case GalaxyColor.Blue:
-                    return Color.Blue * 0.8f;
+                    return Color.Blue * _colorTransparency;
                 case GalaxyColor.Orange:
-                    return Color.Red * 0.8f;
+                    return Color.Red * _colorTransparency;
                 case GalaxyColor.Yellow:
-                    return Color.Yellow * 0.8f;
+                    return Color.Yellow * _colorTransparency;
                 default:
                     throw new ArgumentException("GalaxyColor must have value");
             }

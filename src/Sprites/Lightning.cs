@@ -67,10 +67,9 @@ namespace Starsuckers.Sprites
             this.Scale = Vector2.Distance(this.FirstPosition, this.SecondPosition) / 208f;
             // Drawing centres on the midpoint because the origin below is the texture centre.
             this.Position = (this.FirstPosition + this.SecondPosition) / 2f;
-            Vector2.Dot(this.FirstPosition, this.SecondPosition);
             // Atan2 takes (dx, dy) here, so adding a quarter turn lines the texture's horizontal
             // axis up with the segment between the endpoints.
-            this.Rotation = -(float)Math.Atan2((double)(this.SecondPosition.X - this.FirstPosition.X), (double)(this.SecondPosition.Y - this.FirstPosition.Y)) + 1.57079637f;
+            this.Rotation = -(float)Math.Atan2(this.SecondPosition.X - this.FirstPosition.X, this.SecondPosition.Y - this.FirstPosition.Y) + MathHelper.PiOver2;
         }
 
         public override void Draw(GameTime gameTime)

@@ -53,7 +53,7 @@ namespace Starsuckers.Sprites
             this.Rotation = Misc.VectorToAngle(_distanceVector);
 
             // A small fast pulse: scale moves between 0.895 and 0.905.
-            this.Scale = 0.9f + 0.005f * (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 50 * 1);
+            this.Scale = 0.9f + 0.005f * (float)Math.Sin(gameTime.TotalGameTime.TotalSeconds * 50);
         }
 
 
@@ -61,7 +61,7 @@ namespace Starsuckers.Sprites
         {
 
             // Within 450 units the enemy is assumed visible, so no arrow is drawn.
-            if (_distance < 450)
+            if (_distance < _distanceFromFriend * _safeFactor)
             {
                 return;
             }

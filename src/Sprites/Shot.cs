@@ -66,11 +66,11 @@ namespace Starsuckers.Sprites
                 Position += SpeedVector;
 
                 // The test runs after moving, so a hit counts from the new position.
-                ColisionTest();
+                CollisionTest();
             }
         }
 
-        private void ColisionTest()
+        private void CollisionTest()
         {
             // 3600 is 60 squared, so a hit means the centres are within 60 units.
             if ((_suckerToKill.Position - Position).LengthSquared() < 3600)
@@ -87,7 +87,7 @@ namespace Starsuckers.Sprites
         public override void Draw(GameTime gameTime)
         {
             if (!_hasHit && !IsFinished)
-            GameDevGame.Current.SpriteBatch.Draw((Texture2D)ImageState, Position - _Camera().Position, null, TheColor, Rotation, Middle, .3f, SpriteEffects.None, 1);
+            GameDevGame.Current.SpriteBatch.Draw(ImageState, Position - _Camera().Position, null, TheColor, Rotation, Middle, .3f, SpriteEffects.None, 1);
         }
     }
 }

@@ -185,7 +185,7 @@ namespace Starsuckers.Sprites
                 if (exhaust.RemoveMe)
                     continue;
 
-                GameDevGame.Current.SpriteBatch.Draw((Texture2D)base.ImageState, exhaust.Position - this._Camera().Position * base.Layer, null, base.TheColor * exhaust.Transparency, base.Rotation, base.Middle, exhaust.Scale, SpriteEffects.None, 1f);               
+                GameDevGame.Current.SpriteBatch.Draw(base.ImageState, exhaust.Position - this._Camera().Position * base.Layer, null, base.TheColor * exhaust.Transparency, base.Rotation, base.Middle, exhaust.Scale, SpriteEffects.None, 1f);               
 
             }
            

@@ -29,10 +29,10 @@ namespace Starsuckers.Backgrounds
 
             // Both random layers share this origin and a 3899 x 2859 area, which extends well
             // beyond the 2000 x 1200 scene so stars still cover the view under parallax.
-            Vector2 vec = new Vector2(-1160f, -920f);
+            Vector2 origin = new Vector2(-1160f, -920f);
 
-            _front = new RandomStarLayer(vec, 3000, 100, 3899, 2859, 0.2f, camera);
-            _wayFront = new RandomStarLayer(vec, 2000, 400, 3899, 2859, 0.4f, camera);
+            _front = new RandomStarLayer(origin, 3000, 100, 3899, 2859, 0.2f, camera);
+            _wayFront = new RandomStarLayer(origin, 2000, 400, 3899, 2859, 0.4f, camera);
 
 
         }
